@@ -104,7 +104,10 @@ public class IngameSceneLogic : MonoBehaviour
         HandleCameraToggle(toggleCamera);
 
         // Exit check runs before the timer, so reaching the exit on the last frame still counts.
-        CheckForPlayerLevelExit();
+        if (CheckForPlayerLevelExit())
+        {
+            return;
+        }
 
         currentLevelCountdown -= Time.deltaTime;
         if (currentLevelCountdown <= 0.0f)
@@ -301,8 +304,7 @@ public class IngameSceneLogic : MonoBehaviour
     }
 
     /// <summary>
-    /// Deactivating any single key sets isKeyPickedUp, since allKeysCollected never changes from
-    /// true.
+    /// Takes the key at this tile; isKeyPickedUp is set once no key is left active.
     /// </summary>
     public void HandleKeyPickUp(int x, int y)
     {
@@ -323,6 +325,10 @@ public class IngameSceneLogic : MonoBehaviour
                     {
                         keys[idx].SetActive(false);
 
+                        foreach (GameObject key in keys)
+                        {
+                            allKeysCollected &= !key.activeSelf;
+                        }
                         isKeyPickedUp |= allKeysCollected;
 
                         HandleKeyUi();
@@ -508,9 +514,9 @@ public class IngameSceneLogic : MonoBehaviour
     }
 
     /// <summary>
-    /// Leaving requires standing on an exit tile while holding the key.
+    /// Leaving requires standing on an exit tile while holding the key; returns whether it left.
     /// </summary>
-    private void CheckForPlayerLevelExit()
+    private bool CheckForPlayerLevelExit()
     {
         Vector3 playerPosition = Player.transform.position;
         int playerX = (int)playerPosition.x;
@@ -530,8 +536,10 @@ public class IngameSceneLogic : MonoBehaviour
                 {
                     SceneManager.LoadScene("GameWonScene");
                 }
+                return true;
             }
         }
+        return false;
     }
 
     private void HandleLevelUi()

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -159,6 +160,16 @@ public class GameTests
 
         Program.Run("right");
         Assert.Equal(new Vector3(4, 2, 0), PlayerAt());
+
+        // With a key left, the door stays shut.
+        level = Level(
+            "#######",
+            "#PKD K#",
+            "#######");
+        Program.Run("right");
+        Program.Run("right");
+        Assert.True(level.KeyImageEmpty.activeSelf);
+        Assert.Equal(new Vector3(3, 2, 0), PlayerAt());
     }
 
     [Fact]
@@ -204,6 +215,21 @@ public class GameTests
 
         Program.Run("wait 150");
         Assert.Equal("GameLostScene", Engine.LoadedScene);
+
+        // Reaching the exit with the key on the countdown's last frame still moves on.
+        level = Level(
+            "#####",
+            "#PKE#",
+            "#####");
+        Program.Run("right");
+        Engine.SetAxis("Horizontal", 1.0f);
+        while (PlayerAt().x < 4.0f)
+        {
+            Engine.RunFrame();
+        }
+        typeof(IngameSceneLogic).GetField("currentLevelCountdown", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(level, Time.deltaTime);
+        Engine.RunFrame();
+        Assert.Equal("Level2Scene", Engine.LoadedScene);
     }
 
     [Theory]
