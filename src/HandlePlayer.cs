@@ -282,7 +282,6 @@ public class HandlePlayer : MonoBehaviour
                     currentPosition.x = playerTargetX;
                     playerMoveRight = false;
                     isPlayerMoving = false;
-                    isPlayerMoving = false;
                     this.gameObject.transform.position = currentPosition;
 
                     // Do our center position stuff
@@ -304,7 +303,6 @@ public class HandlePlayer : MonoBehaviour
                     currentPosition.y = playerTargetY;
                     playerMoveDown = false;
                     isPlayerMoving = false;
-                    isPlayerMoving = false;
                     this.gameObject.transform.position = currentPosition;
 
                     // Do our center position stuff
@@ -325,7 +323,6 @@ public class HandlePlayer : MonoBehaviour
                 {
                     currentPosition.y = playerTargetY;
                     playerMoveUp = false;
-                    isPlayerMoving = false;
                     isPlayerMoving = false;
                     this.gameObject.transform.position = currentPosition;
 
