@@ -43,15 +43,15 @@ public class FallingKey : MonoBehaviour
                 int ourX = (int)currentPosition.x;
                 // Casting truncates toward zero, so tile coordinates assume objects sit on
                 // whole-number positions with y at least 1.
-                int beneathRockY = (int)(currentPosition.y - 1.0f);
-                TileType tileTypeBeneath = ingameLogicComponent.FindTileType(ourX, beneathRockY);
+                int beneathKeyY = (int)(currentPosition.y - 1.0f);
+                TileType tileTypeBeneath = ingameLogicComponent.FindTileType(ourX, beneathKeyY);
                 if (tileTypeBeneath == TileType.None)
                 {
                     // Both flags are set together: isHeldUp delays the drop while the player
                     // stands in the cell below.
                     isFalling = true;
                     isHeldUp = true;
-                    targetPositionY = beneathRockY;
+                    targetPositionY = beneathKeyY;
                 }
             }
         }
@@ -62,10 +62,10 @@ public class FallingKey : MonoBehaviour
                 // See if we can start falling
                 Vector3 currentPosition = this.gameObject.transform.position;
                 int ourX = (int)currentPosition.x;
-                int beneathRockY = (int)(currentPosition.y - 1.0f);
+                int beneathKeyY = (int)(currentPosition.y - 1.0f);
                 // Released once the player leaves the cell, so the key never falls onto a player
                 // it was waiting over.
-                if (!ingameLogicComponent.IsPlayerInTile(ourX, beneathRockY))
+                if (!ingameLogicComponent.IsPlayerInTile(ourX, beneathKeyY))
                 {
                     isHeldUp = false;
                 }

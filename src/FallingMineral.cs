@@ -40,15 +40,15 @@ public class FallingMineral : MonoBehaviour
                 int ourX = (int)currentPosition.x;
                 // Truncation maps y 4.0 to tile 3 below; fractional positions would pick the wrong
                 // tile.
-                int beneathRockY = (int)(currentPosition.y - 1.0f);
-                TileType tileTypeBeneath = ingameLogicComponent.FindTileType(ourX, beneathRockY);
+                int beneathMineralY = (int)(currentPosition.y - 1.0f);
+                TileType tileTypeBeneath = ingameLogicComponent.FindTileType(ourX, beneathMineralY);
                 if (tileTypeBeneath == TileType.None)
                 {
                     // isHeldUp starts true so the drop only begins after the player has cleared
                     // the cell beneath.
                     isFalling = true;
                     isHeldUp = true;
-                    targetPositionY = beneathRockY;
+                    targetPositionY = beneathMineralY;
                 }
             }
         }
@@ -59,10 +59,10 @@ public class FallingMineral : MonoBehaviour
                 // See if we can start falling
                 Vector3 currentPosition = this.gameObject.transform.position;
                 int ourX = (int)currentPosition.x;
-                int beneathRockY = (int)(currentPosition.y - 1.0f);
+                int beneathMineralY = (int)(currentPosition.y - 1.0f);
                 // Only the player holds the mineral up; other objects in that cell do not stop it
                 // once falling is armed.
-                if (!ingameLogicComponent.IsPlayerInTile(ourX, beneathRockY))
+                if (!ingameLogicComponent.IsPlayerInTile(ourX, beneathMineralY))
                 {
                     isHeldUp = false;
                 }
