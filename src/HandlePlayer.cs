@@ -61,8 +61,8 @@ public class HandlePlayer : MonoBehaviour
         playerBodyAngles.y = playerCurrentBodyYawAngleDeg;
         PlayerAvatarBody.transform.eulerAngles = playerBodyAngles;
         
-        playerCurrentWingsPitchAngleDeg = 0.0f;
-        playerRequestedWingsPitchAngleDeg = 0.0f;
+        playerCurrentWingsPitchAngleDeg = playerCenterWingsPitchAngleDeg;
+        playerRequestedWingsPitchAngleDeg = playerCenterWingsPitchAngleDeg;
         Vector3 playerWingsAngles = PlayerAvatarWings.transform.eulerAngles;
         playerWingsAngles.x = playerCurrentWingsPitchAngleDeg;
         PlayerAvatarWings.transform.eulerAngles = playerWingsAngles;
